@@ -1,0 +1,55 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Galvelin.EntityFramework;
+using Galvelin.Shared.Models;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Galvelin.Server.Controllers
+{
+    [Route("api/[controller]")]
+    [ApiController]
+    public class EventController : ControllerBase
+    {
+        private readonly IDbContext _dbContext;
+
+        public EventController(IDbContext dbContext)
+        {
+            _dbContext = dbContext;
+        }
+        [HttpGet("get")]
+        public async Task<IActionResult> Get(int id)
+        {
+            Shared.Tables.Event res = await _dbContext.GetAsync<Shared.Tables.Event>(id);
+            return Ok(res);
+        }
+        [HttpPost("get-all")]
+        public async Task<IActionResult> GetAll(CommonModel.PagedListPostModel searchData)
+        {
+
+            var srch = (CommonModel.PagedListQueryModel)searchData;
+            srch.Select = "Select * From Event";
+            srch.WhereCondition = "IsDeleted=0";
+            srch.SearchLikeColumnNames = new List<string>
+            {
+               "EventName"
+            };
+
+            var res = await _dbContext.GetPagedList<Shared.Tables.Event>(srch);
+            return Ok(res);
+        }
+        [HttpPost("save")]
+        public async Task<ActionResult> Post(Shared.Tables.Event events)
+        {
+            await _dbContext.SaveAsync(events);
+            return Ok(new SuccessResponse(SuccessResponseCodes.Success, ""));
+        }
+        [HttpGet("delete")]
+        public async Task<IActionResult> Delete(int id)
+        {
+            await _dbContext.DeleteAsync<Shared.Tables.Event>(id);
+            return Ok(new SuccessResponse(SuccessResponseCodes.Success, ""));
+        }
+    }
+}

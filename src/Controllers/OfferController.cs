@@ -1,0 +1,62 @@
+using Microsoft.AspNetCore.Mvc;
+
+using Galvelin.CommonModel;
+using Galvelin.EntityFramework;
+using Galvelin.Server.Controllers.RequestBody;
+using System;
+using System.Threading.Tasks;
+
+namespace Galvelin.Server.Controllers
+{
+    [Route("api/[controller]")]
+    [ApiController]
+    public class OfferController : ControllerBase
+    {
+        private readonly IDbContext _dbContext;
+
+        public OfferController(IDbContext dbContext)
+        {
+            _dbContext = dbContext;
+        }
+
+        [HttpGet("get")]
+        public async Task<IActionResult> Get(int id)
+        {
+            var result = await _dbContext.GetAsync<Shared.Tables.Offer>(id);
+            
+
+            return Ok(result);
+        }
+
+
+        [HttpPost("get-all")]
+        public async Task<IActionResult> GetAll(PagedListSearchPostModel searchData)
+        {
+            searchData.Query=@"Select *
+                                    From Offer";
+            searchData.WhereCondition=@"IsDeleted=0";
+            if(!string.IsNullOrEmpty(searchData.SearchString))
+            {
+                searchData.WhereCondition+=@" and OfferName like '%"+searchData.SearchString.Replace("'","''")+"%'";
+                searchData.SearchString="";
+            }
+            var list =
+                await _dbContext.GetPagedList<Shared.Tables.Offer>(searchData);
+            return Ok(list);
+        }
+
+        [HttpPost("save")]
+        public async Task<ActionResult> Post(Shared.Tables.Offer offer)
+        {
+            await _dbContext.SaveAsync(offer);
+            return Ok(new Shared.Models.SuccessResponse(Shared.Models.SuccessResponseCodes.Success));
+        }
+
+        [HttpGet("delete")]
+        public async Task<IActionResult> Delete(int id)
+        {
+            await _dbContext.DeleteAsync<Shared.Tables.Offer>(id);
+            return Ok(new Shared.Models.SuccessResponse(Shared.Models.SuccessResponseCodes.Success));
+        }
+    }
+}

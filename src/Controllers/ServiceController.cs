@@ -1,0 +1,61 @@
+using Microsoft.AspNetCore.Mvc;
+using Galvelin.CommonModel;
+using Galvelin.EntityFramework;
+using Galvelin.Server.Controllers.RequestBody;
+using System;
+using System.Threading.Tasks;
+
+namespace Galvelin.Server.Controllers
+{
+    [Route("api/[controller]")]
+    [ApiController]
+    public class ServiceController : ControllerBase
+    {
+        private readonly IDbContext _dbContext;
+
+        public ServiceController(IDbContext dbContext)
+        {
+            _dbContext = dbContext;
+        }
+
+        [HttpGet("get")]
+        public async Task<IActionResult> Get(int id)
+        {
+            var result = await _dbContext.GetAsync<Shared.Tables.Service>(id);
+            
+
+            return Ok(result);
+        }
+
+
+        [HttpPost("get-all")]
+        public async Task<IActionResult> GetAll(PagedListSearchPostModel searchData)
+        {
+            searchData.Query=@"Select *
+                                    From Service";
+            searchData.WhereCondition=@"IsDeleted=0";
+            if(!string.IsNullOrEmpty(searchData.SearchString))
+            {
+                searchData.WhereCondition+=@" and ServiceName like '%"+searchData.SearchString.Replace("'","''")+"%'";
+                searchData.SearchString="";
+            }
+            var list =
+                await _dbContext.GetPagedList<Shared.Tables.Service>(searchData);
+            return Ok(list);
+        }
+
+        [HttpPost("save")]
+        public async Task<ActionResult> Post(Shared.Tables.Service service)
+        {
+            await _dbContext.SaveAsync(service);
+            return Ok(new Shared.Models.SuccessResponse(Shared.Models.SuccessResponseCodes.Success));
+        }
+
+        [HttpGet("delete")]
+        public async Task<IActionResult> Delete(int id)
+        {
+            await _dbContext.DeleteAsync<Shared.Tables.Service>(id);
+            return Ok(new Shared.Models.SuccessResponse(Shared.Models.SuccessResponseCodes.Success));
+        }
+    }
+}
