@@ -45,7 +45,7 @@ namespace Galvelin.Server.Controllers
             PagedListQueryModel pagedListQuery = searchData;
             pagedListQuery.Select = @"Select * From Room";
             pagedListQuery.WhereCondition = @"IsDeleted=0";
-            pagedListQuery.SearchLikeColumnNames = new List<string> { "HallName" };
+            pagedListQuery.SearchLikeColumnNames = new List<string> { "RoomName" };
             PagedList<Room> list =
                 await _dbContext.GetPagedList<Room>(pagedListQuery);
             return Ok(list);
