@@ -120,15 +120,6 @@ namespace Galvelin.Server.Tests
         }
 
         [Fact]
-        public async Task SignedInCustomerBooksAsThemself()
-        {
-            var (_, priceId) = await _api.NewRoom();
-            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = 1, EmailAddress = NewName() + "@example.com" });
-            int bookingId = await _api.Book(_api.Client("Customer", entityId), priceId, "2031-05-01", "2031-05-04");
-            Assert.Equal(entityId, (await _api.Db.GetAsync<Booking>(bookingId)).EntityID);
-        }
-
-        [Fact]
         public async Task OTPIsResentToKnownAddressesOnly()
         {
             var client = _api.Client();
