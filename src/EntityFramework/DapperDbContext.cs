@@ -97,22 +97,17 @@ namespace Galvelin.EntityFramework
                 parentKey.SetValue(item, parentKeyValue);
                 kept.Add(await SaveAsync(item));
             }
-            foreach (var old in await GetListAsync<T>($"{parentKeyName}=@parentKeyValue", new { parentKeyValue }))
+            bool softDelete = typeof(T).GetProperty("IsDeleted") != null;
+            foreach (var old in await GetListAsync<T>($"{parentKeyName}=@parentKeyValue" + (softDelete ? " and IsDeleted=0" : ""), new { parentKeyValue }))
             {
                 int id = (int)key.GetValue(old);
-                if (!kept.Contains(id))
-                    await RemoveAsync<T>($"{key.Name}=@id", new { id });
+                if (kept.Contains(id))
+                    continue;
+                if (softDelete)
+                    await DeleteAsync<T>(id);
+                else
+                    await ExecuteAsync($"Delete From {TableName<T>()} Where {key.Name}=@id", new { id });
             }
-        }
-
-        /// <summary>Soft-deletes where the table has IsDeleted, else deletes the rows.</summary>
-        private async Task RemoveAsync<T>(string whereCondition, object param)
-        {
-            using var conn = Open();
-            if (typeof(T).GetProperty("IsDeleted") != null)
-                await conn.ExecuteAsync($"Update {TableName<T>()} Set IsDeleted=1 Where {whereCondition}", param);
-            else
-                await conn.ExecuteAsync($"Delete From {TableName<T>()} Where {whereCondition}", param);
         }
 
         public Task DeleteAsync<T>(int id) => UpdateAsync<T>("IsDeleted=1", $"{KeyProperty<T>().Name}=@id", new { id });
