@@ -57,13 +57,13 @@ namespace Galvelin.Server.Controllers
                     Where R.IsDeleted=0 and (@RoomID=0 or @RoomID=R.RoomID)", model)
             };
             #region Get Pax Allocation
-            if (res.Rooms.Where(s => s.Availability > model.Rooms).Any())
+            if (res.Rooms.Where(s => s.Availability >= model.Rooms).Any())
             {
                 int carted;
                 int child;
                 foreach (var room in res.Rooms)
                 {
-                    if (room.Availability * room.Adults > model.Adults)//Extra Bed Process
+                    if (room.Availability * room.Adults >= model.Adults)//Extra Bed Process
                     {
                         for (carted = 1; carted < room.Availability; carted++)
                         {
@@ -140,12 +140,12 @@ namespace Galvelin.Server.Controllers
                 }
                 else
                 {
+                    if (string.IsNullOrEmpty(model.OTP))
+                        return BadRequest(new ErrorResponse(ErrorResponseCodes.OTPRequired));
+                    if (model.OTP != entity.EntityOTP)
+                        return BadRequest(new ErrorResponse(ErrorResponseCodes.InvalidOTP));
                     if (!entity.IsEmailVerified)
                     {
-                        if (string.IsNullOrEmpty(model.OTP))
-                            return BadRequest(new ErrorResponse(ErrorResponseCodes.OTPRequired));
-                        if (model.OTP != entity.EntityOTP)
-                            return BadRequest(new ErrorResponse(ErrorResponseCodes.InvalidOTP));
                         entity.IsEmailVerified = true;
                         await _dbContext.SaveAsync(entity);
                     }
@@ -207,6 +207,8 @@ namespace Galvelin.Server.Controllers
             var res = await _dbContext.GetByQueryAsync<BookingSummaryModel>($@"Select Checkin,Checkout,BookingNo
                 From Booking 
                 Where BookingID={Id}");
+            if (res == null)
+                return BadRequest(new ErrorResponse(ErrorResponseCodes.BadData));
             res.Details = await _booking.GetBookingSummary(Id);
             return Ok(res);
         }

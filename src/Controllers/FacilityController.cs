@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Galvelin.EntityFramework;
 using Galvelin.Shared.Models;
@@ -9,6 +10,7 @@ namespace Galvelin.Server.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Bookings,Restaurants")]
     public class FacilityController : ControllerBase
     {
         private readonly IDbContext _dbContext;

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Galvelin.Shared.Models;
 using System;
@@ -11,6 +12,7 @@ namespace Galvelin.Server.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Bookings,Restaurants")]
     public class GalleryController : ControllerBase
     {
         private readonly IDbContext _dbContext;

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Galvelin.EntityFramework;
 using Galvelin.Shared.Models;
@@ -10,6 +11,7 @@ namespace Galvelin.Server.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Bookings,Restaurants")]
     public class HallController : ControllerBase
     {
         private readonly IDbContext _dbContext;

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 
 using Galvelin.CommonModel;
@@ -10,6 +11,7 @@ namespace Galvelin.Server.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Bookings,Restaurants")]
     public class OfferController : ControllerBase
     {
         private readonly IDbContext _dbContext;

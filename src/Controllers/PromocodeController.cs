@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 
 using Galvelin.CommonModel;
@@ -11,6 +12,7 @@ namespace Galvelin.Server.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Bookings,Restaurants")]
     public class PromocodeController : ControllerBase
     {
         private readonly IDbContext _dbContext;

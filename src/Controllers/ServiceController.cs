@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Galvelin.CommonModel;
 using Galvelin.EntityFramework;
@@ -9,6 +10,7 @@ namespace Galvelin.Server.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Bookings,Restaurants")]
     public class ServiceController : ControllerBase
     {
         private readonly IDbContext _dbContext;

@@ -20,10 +20,10 @@ namespace Galvelin.Server.Tests
             _api = api;
         }
 
-        private async Task<JsonElement> Search(int roomId, int adults, int childs, string promocode = null) =>
+        private async Task<JsonElement> Search(int roomId, int adults, int childs, string promocode = null, int rooms = 1) =>
             (await Post(_api.Client(), "api/Booking/search-rooms", new
             {
-                RoomID = roomId, CheckinDate = "2031-03-01", CheckoutDate = "2031-03-03", Rooms = 1, Adults = adults, Childs = childs, Promocode = promocode
+                RoomID = roomId, CheckinDate = "2031-03-01", CheckoutDate = "2031-03-03", Rooms = rooms, Adults = adults, Childs = childs, Promocode = promocode
             })).GetProperty("rooms")[0];
 
         private async Task<string> NewPromocode(DateTime endDate)
@@ -51,6 +51,10 @@ namespace Galvelin.Server.Tests
             line = (await Search(roomId, 3, 2)).GetProperty("roomDetails")[0];
             Assert.Equal(2, line.GetProperty("rooms").GetInt32());
             Assert.Equal(500m, line.GetProperty("price").GetDecimal());
+
+            // Every room of the kind, filled to the last bed.
+            line = (await Search(roomId, 6, 0, rooms: 3)).GetProperty("roomDetails")[0];
+            Assert.Equal(3, line.GetProperty("rooms").GetInt32());
         }
 
         [Fact]
@@ -109,6 +113,8 @@ namespace Galvelin.Server.Tests
             Assert.Equal(2, (await _api.Db.GetListAsync<BookingRoom>("BookingID=@bookingId", new { bookingId })).Count);
             Assert.Equal(2, (await _api.Db.GetListAsync<BookingGuest>("BookingID=@bookingId", new { bookingId })).Count);
             Assert.Equal(1, (await Search(roomId, 1, 0)).GetProperty("availability").GetInt32());
+            var again = await client.PostAsJsonAsync("api/Booking/save-booking", new { Email = email, Booking = booking, BookedRoom = cart });
+            Assert.Equal(2, (await again.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
 
             var summary = await Get(client, "api/Booking/get-booking-summary?Id=" + bookingId);
             Assert.Equal(saved.BookingNo, summary.GetProperty("bookingNo").GetInt32());

@@ -36,6 +36,7 @@ namespace Galvelin.Server.Tests
         {
             var client = _api.Client("Restaurants");
             var url = $"api/{controller}/";
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _api.Client().GetAsync(url + "delete?id=0")).StatusCode);
             int mediaId = (await Post(client, "api/media/upload-image", new { FileName = "a.png", File = "aGk=" })).GetProperty("data").GetInt32();
             string name = NewName();
             var item = new Dictionary<string, object> { [nameField] = name, ["title"] = name, ["mediaID"] = mediaId };
@@ -60,9 +61,10 @@ namespace Galvelin.Server.Tests
         [Fact]
         public async Task ContactMessagesAreStoredAndListed()
         {
-            var client = _api.Client();
+            var client = _api.Client("Bookings");
             string name = NewName();
-            await Post(client, "api/CMS/save-contact-us", new { FirstName = name, Message = "from the site" });
+            await Post(_api.Client(), "api/CMS/save-contact-us", new { FirstName = name, Message = "from the site" });
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _api.Client().PostAsJsonAsync("api/contact-us/get-all", new { })).StatusCode);
             await Post(client, "api/contact-us/save", new { FirstName = name, Message = "from the desk" });
 
             var found = await Post(client, "api/contact-us/get-all", new { SearchString = name });
@@ -99,7 +101,7 @@ namespace Galvelin.Server.Tests
                 await scope.ServiceProvider.GetRequiredService<IDatabaseInitializer>().InsertDefaultEntries();
             Assert.NotEmpty(before);
             Assert.Equal(before.Count, (await _api.Db.GetListAsync<GalleryCategory>("1=1")).Count);
-            Assert.Equal(before.Count, (await Get(_api.Client(), "api/Gallery/get-gallery-categories")).GetArrayLength());
+            Assert.Equal(before.Count, (await Get(_api.Client("Restaurants"), "api/Gallery/get-gallery-categories")).GetArrayLength());
         }
     }
 }

@@ -1,6 +1,7 @@
 using Galvelin.Shared.Helpers;
 using Galvelin.Shared.Tables;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using Xunit;
 using static Galvelin.Server.Tests.ApiFixture;
@@ -20,7 +21,8 @@ namespace Galvelin.Server.Tests
         [Fact]
         public async Task RoomIsSavedEditedListedAndDeleted()
         {
-            var client = _api.Client();
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _api.Client().GetAsync("api/Room/delete?id=0")).StatusCode);
+            var client = _api.Client("Bookings");
             int mediaId = await _api.Db.SaveAsync(new Media { FileName = NewName() + ".png" });
             int wifi = await _api.Db.SaveAsync(new FacilityMaster { FacilityName = NewName(), MediaID = mediaId });
             int spa = await _api.Db.SaveAsync(new FacilityMaster { FacilityName = NewName(), MediaID = mediaId });
@@ -69,7 +71,7 @@ namespace Galvelin.Server.Tests
         [Fact]
         public async Task RoomFormLookUps()
         {
-            var client = _api.Client();
+            var client = _api.Client("Bookings");
             Assert.NotEqual(0, (await Get(client, "api/Room/get-bed-types")).GetArrayLength());
             Assert.NotEqual(0, (await Get(client, "api/Room/get-meal-types")).GetArrayLength());
             var pdv = await _api.Db.GetListAsync<TaxCategory>("TaxGroupID=@id", new { id = PDV.TaxGroupID });
