@@ -48,7 +48,7 @@ namespace Galvelin.Server.Controllers
         public async Task<IActionResult> GetAllBookings(PagedListPostModel searchData)
         {
 
-            var srch = (CommonModel.PagedListQueryModel)searchData;
+            CommonModel.PagedListQueryModel srch = searchData;
             srch.Select = "Select BookingNo,BookingID,Date From Booking";
             srch.WhereCondition = $"EntityID={CurrentEntityID} and IsDeleted=0";
             srch.SearchLikeColumnNames = new List<string>

@@ -30,7 +30,7 @@ namespace Galvelin.Server.Controllers
         public async Task<IActionResult> GetAll(CommonModel.PagedListPostModel searchData)
         {
 
-            var srch = (CommonModel.PagedListQueryModel)searchData;
+            CommonModel.PagedListQueryModel srch = searchData;
             srch.Select = "Select * From Event";
             srch.WhereCondition = "IsDeleted=0";
             srch.SearchLikeColumnNames = new List<string>
