@@ -34,8 +34,7 @@ namespace Galvelin.Server.Controllers
         public async Task<IActionResult> SearchRooms(SearchRoomPostModel model)
         {
             decimal discountPercentage=0;
-            int days = 0;
-            days = model.CheckoutDate.Value.Subtract(model.CheckinDate.Value).Days;
+            int days = model.CheckoutDate.Value.Subtract(model.CheckinDate.Value).Days;
             if (!string.IsNullOrEmpty(model.Promocode))
             {
                 //Check Promocode

@@ -28,11 +28,10 @@ namespace Galvelin.Server.Controllers
         [HttpGet("get-booking-details")]
         public async Task<IActionResult> GetBookingDetails(int id)
         {
-            BookingDetailViewModel vm = new BookingDetailViewModel
+            BookingDetailViewModel res = new BookingDetailViewModel
             {
                 Details = await _booking.GetBookingDetails(id)
             };
-            BookingDetailViewModel res = vm;
             if (res.Details == null || res.Details.EntityID != CurrentEntityID)
             {
                 return BadRequest(new ErrorResponse(ErrorResponseCodes.BadData, ""));
