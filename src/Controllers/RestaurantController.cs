@@ -48,9 +48,9 @@ namespace Galvelin.Server.Controllers
         }
 
         [HttpPost("save")]
-        public async Task<ActionResult> Post(Shared.Tables.Restaurant service)
+        public async Task<ActionResult> Post(Shared.Tables.Restaurant restaurant)
         {
-            await _dbContext.SaveAsync(service);
+            await _dbContext.SaveAsync(restaurant);
             return Ok(new Shared.Models.SuccessResponse(Shared.Models.SuccessResponseCodes.Success));
         }
 
