@@ -1,3 +1,4 @@
+using Galvelin.Shared.Models;
 using Galvelin.Shared.Tables;
 using System;
 using System.Linq;
@@ -77,7 +78,7 @@ namespace Galvelin.Server.Tests
             Assert.Equal(10m, promo.GetProperty("promocodeDiscountPercentage").GetDecimal());
 
             var (_, priceId) = await _api.NewRoom();
-            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = 1, EmailAddress = NewName() + "@example.com" });
+            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = (int)EntityTypes.Customer, EmailAddress = NewName() + "@example.com" });
             await _api.Book(_api.Client("Customer", entityId), priceId, "2031-04-01", "2031-04-02", promocodeId: promo.GetProperty("promocodeID").GetInt32());
             Assert.Equal(0m, (await Get(client, "api/Booking/get-promocode-id?promocode=" + code)).GetProperty("promocodeDiscountPercentage").GetDecimal());
 
@@ -98,9 +99,9 @@ namespace Galvelin.Server.Tests
 
             var noOtp = await client.PostAsJsonAsync("api/Booking/save-booking", new { Email = email, Booking = booking, BookedRoom = cart });
             Assert.Equal(HttpStatusCode.BadRequest, noOtp.StatusCode);
-            Assert.Equal(2, (await noOtp.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            Assert.Equal((int)ErrorResponseCodes.OTPRequired, (await noOtp.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
             var wrongOtp = await client.PostAsJsonAsync("api/Booking/save-booking", new { Email = email, OTP = "x", Booking = booking, BookedRoom = cart });
-            Assert.Equal(3, (await wrongOtp.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            Assert.Equal((int)ErrorResponseCodes.InvalidOTP, (await wrongOtp.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
 
             var entity = await _api.Db.GetAsync<EntityCustom>("EmailAddress=@email", new { email });
             int bookingId = (await Post(client, "api/Booking/save-booking", new
@@ -114,7 +115,7 @@ namespace Galvelin.Server.Tests
             Assert.Equal(2, (await _api.Db.GetListAsync<BookingGuest>("BookingID=@bookingId", new { bookingId })).Count);
             Assert.Equal(1, (await Search(roomId, 1, 0)).GetProperty("availability").GetInt32());
             var again = await client.PostAsJsonAsync("api/Booking/save-booking", new { Email = email, Booking = booking, BookedRoom = cart });
-            Assert.Equal(2, (await again.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            Assert.Equal((int)ErrorResponseCodes.OTPRequired, (await again.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
 
             var summary = await Get(client, "api/Booking/get-booking-summary?Id=" + bookingId);
             Assert.Equal(saved.BookingNo, summary.GetProperty("bookingNo").GetInt32());
@@ -130,13 +131,13 @@ namespace Galvelin.Server.Tests
         {
             var client = _api.Client();
             string email = NewName() + "@example.com";
-            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = 1, EmailAddress = email });
-            Assert.Equal(2, (await Post(client, "api/Booking/resent-otp", new { EmailAddress = email })).GetProperty("code").GetInt32());
+            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = (int)EntityTypes.Customer, EmailAddress = email });
+            Assert.Equal((int)SuccessResponseCodes.OTPSentSuccess, (await Post(client, "api/Booking/resent-otp", new { EmailAddress = email })).GetProperty("code").GetInt32());
             Assert.Matches("^[0-9]{6}$", (await _api.Db.GetAsync<EntityCustom>(entityId)).EntityOTP);
 
             var unknown = await client.PostAsJsonAsync("api/Booking/resent-otp", new { EmailAddress = NewName() + "@example.com" });
             Assert.Equal(HttpStatusCode.BadRequest, unknown.StatusCode);
-            Assert.Equal(4, (await unknown.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
+            Assert.Equal((int)ErrorResponseCodes.CreateAccount, (await unknown.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("code").GetInt32());
         }
     }
 }

@@ -1,3 +1,4 @@
+using Galvelin.Shared.Models;
 using Galvelin.Shared.Tables;
 using System;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace Galvelin.Server.Tests
         {
             var (roomId, priceId) = await _api.NewRoom();
             string email = NewName() + "@example.com";
-            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = 1, EmailAddress = email, Phone = "555" });
+            int entityId = await _api.Db.SaveAsync(new EntityCustom { EntityTypeID = (int)EntityTypes.Customer, EmailAddress = email, Phone = "555" });
             var customer = _api.Client("Customer", entityId);
             return (customer, email, await _api.Book(customer, priceId, "2032-06-10", "2032-06-12"), roomId);
         }
